@@ -1,0 +1,11 @@
+using BepInEx.Configuration;
+using TMPro;
+using UnityEngine;
+
+namespace BetterUI.Components {
+    internal class HealthBar : CommonBar {
+        public HealthBar() {
+
+        }
+    }
+}
