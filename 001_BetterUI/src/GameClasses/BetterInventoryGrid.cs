@@ -5,7 +5,6 @@
  */
 using BetterUI.Patches;
 using HarmonyLib;
-using Jotunn.Configs;
 using Jotunn.Managers;
 using Jotunn.Utils;
 using System.Linq;

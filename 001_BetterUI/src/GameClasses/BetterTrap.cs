@@ -1,4 +1,3 @@
-using EnemyHud;
 using HarmonyLib;
 
 using Jotunn.Managers;

@@ -1,8 +1,6 @@
 using HarmonyLib;
 using System;
-using static Minimap;
 using UnityEngine;
-using EnemyHud;
 
 namespace BetterUI.GameClasses {
     internal static class BetterVagon {
