@@ -30,7 +30,11 @@ namespace UnityEngine {
     public static void Destroy(Object obj) {
       if (obj is null) return;
       obj.m_destroyed = true;
-      if (obj is GameObject go) go.transform.SetParent(null);
+      if (obj is GameObject go) {
+        go.transform.SetParent(null);
+        foreach (Component component in go.m_components) component.m_destroyed = true;
+        foreach (Transform child in go.transform.m_children.ToList()) Destroy(child.gameObject);
+      }
       else if (obj is Component c && c is not Transform) c.gameObject.m_components.Remove(c);
     }
 

@@ -65,8 +65,8 @@ public class StartMenuTests : HostTest {
     menu.SetupGui();
 
     Assert.False(MenuListShown(menu));
-    var panel = Assert.Single(Enumerable.Range(0, menu.m_mainMenu.transform.childCount)
-      .Select(menu.m_mainMenu.transform.GetChild).Where(child => child.name == "AttentionPanel"));
+    var panel = Assert.Single(Enumerable.Range(0, menu.m_mainMenu.transform.childCount).Select(menu.m_mainMenu.transform.GetChild),
+      child => child.name == "AttentionPanel");
     Assert.Equal(header, Utils.FindChild(panel, "HeaderText").GetComponent<Text>().text);
     Utils.FindChild(panel, "ExitButton").GetComponent<Button>().onClick.Invoke();
     Assert.True(Application.quitRequested);
