@@ -10,7 +10,6 @@ using VRLauncher.ViewModels;
 using VRLauncher.Helpers;
 using VRLauncher.Properties;
 using Wpf.Ui.Common.Interfaces;
-using VRLauncher.Services;
 
 namespace VRLauncher.Views.Pages
 {

@@ -1,0 +1,6 @@
+namespace VRLauncher.ViewModels
+{
+    public class DashboardViewModel
+    {
+    }
+}
