@@ -8,11 +8,8 @@ using System.Reflection;
 
 namespace UnityEngine {
   public class Object {
-    internal static readonly List<Object> s_loaded = new();
     internal bool m_destroyed;
     private string m_name = "";
-
-    public Object() { s_loaded.Add(this); }
 
     public virtual string name { get => m_name; set => m_name = value; }
 
@@ -197,7 +194,8 @@ namespace UnityEngine {
   public class ConfigurableJoint : Joint { }
 
   public class Font : Object {
-    public Font(string name) { this.name = name; }
+    internal static readonly List<Font> s_loaded = new();
+    public Font(string name) { this.name = name; s_loaded.Add(this); }
   }
 
   public class Texture2D : Object {
@@ -211,7 +209,7 @@ namespace UnityEngine {
   }
 
   public static class Resources {
-    public static T[] FindObjectsOfTypeAll<T>() where T : Object => Object.s_loaded.OfType<T>().Where(o => (bool)o).ToArray();
+    public static T[] FindObjectsOfTypeAll<T>() where T : Object => Font.s_loaded.OfType<T>().Where(o => (bool)o).ToArray();
   }
 
   public struct Vector2 {
