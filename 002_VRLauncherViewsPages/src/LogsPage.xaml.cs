@@ -32,6 +32,7 @@ namespace VRLauncher.Views.Pages
         }
         private void OnLoaded(object sender, RoutedEventArgs e)
         {
+            logsListBox.Items.Clear();
             logs.ForEach(log => logsListBox.Items.Add(log));
         }
 

@@ -7,6 +7,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Net.Http;
 using System.Security.Cryptography;
+using System.Threading;
 using System.Threading.Tasks;
 using VRLauncher.Properties;
 using VRLauncher.Views.Pages;
@@ -15,7 +16,7 @@ namespace VRLauncher.Helpers
 {
     public static class Utils
     {
-        private static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(3) };
+        private static readonly HttpClient client = new HttpClient { Timeout = Timeout.InfiniteTimeSpan };
 
         /// <summary>
         /// Called while the window opens, so an unreachable server gives up after a few seconds.
@@ -24,7 +25,7 @@ namespace VRLauncher.Helpers
         {
             try
             {
-                return client.GetAsync(ConfigApi.url + "status").GetAwaiter().GetResult().IsSuccessStatusCode;
+                return client.GetAsync(ConfigApi.url + "status", new CancellationTokenSource(TimeSpan.FromSeconds(3)).Token).GetAwaiter().GetResult().IsSuccessStatusCode;
             }
             catch (Exception ex) when (ex is HttpRequestException || ex is TaskCanceledException)
             {
