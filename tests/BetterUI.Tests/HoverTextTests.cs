@@ -33,6 +33,17 @@ public class HoverTextTests : HostTest {
   }
 
   [Theory]
+  [InlineData("Lox", true)]
+  [InlineData("Lox_Calf", false)]
+  public void TamedLoxOffersMilkingOnlyWhenItCanBeMilked(string name, bool milkable) {
+    var lox = Spawn<Humanoid>(name);
+    lox.m_nview.GetZDO().Set("tamed", true);
+    lox.gameObject.AddComponent<Tameable>();
+    if (milkable) lox.gameObject.AddComponent<Valharvest.MilkLox>();
+    Assert.Equal(milkable, lox.GetHoverText().Contains("Подоить"));
+  }
+
+  [Theory]
   [InlineData(1, 600f, " ($piece_trap_armed)")]
   [InlineData(0, 20f, "\nПерезарядка: <color=lightblue>40.0с</color>")]
   [InlineData(0, 600f, "\n[<color=yellow><b>$KEY_Use</b></color>] Перезарядить")]
@@ -56,7 +67,7 @@ public class HoverTextTests : HostTest {
     vagon.m_attachJoin = cart.gameObject.AddComponent<ConfigurableJoint>();
     vagon.m_attachJoin.connectedBody = lox.gameObject.AddComponent<Rigidbody>();
 
-    Assert.Equal("Телега (640/1000)\nПрикреплена к: <color=orange>Лось</color>[<color=yellow><b>$KEY_Use</b></color>] $piece_use\n", vagon.GetHoverText());
+    Assert.Equal("Телега (640/1000)\nПрикреплена к: <color=orange>Лось</color>\n[<color=yellow><b>$KEY_Use</b></color>] $piece_use\n", vagon.GetHoverText());
   }
 
   [Fact]

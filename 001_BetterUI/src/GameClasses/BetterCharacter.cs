@@ -148,8 +148,7 @@ namespace BetterUI.GameClasses {
                 stringBuilder.AppendLine(commandKey + " Дать команду");
 
 
-                if (tameable.gameObject.name.Contains("Lox")) {
-                    var milkLox = tameable.gameObject.GetComponent<Valharvest.MilkLox>();
+                if (tameable.gameObject.name.Contains("Lox") && tameable.gameObject.GetComponent<Valharvest.MilkLox>() is Valharvest.MilkLox milkLox) {
                     int milkLevel = milkLox.GetMilkLevel();
                     int maxMilkLevel = milkLox.GetMaxMilkLevel();
                     float milkCooldown = milkLox.GetSecPerMilk();

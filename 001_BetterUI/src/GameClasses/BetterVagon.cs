@@ -22,7 +22,7 @@ namespace BetterUI.GameClasses {
 
             Character attachedCharacter = vagon.GetAttachedCharacter();
             if (attachedCharacter is not null) {
-                str = str + "Прикреплена к: <color=orange>" + attachedCharacter.GetHoverName() + "</color>";
+                str = str + "Прикреплена к: <color=orange>" + attachedCharacter.GetHoverName() + "</color>\n";
             }
 
             str += OnHoverText.useKey + " $piece_use\n";
