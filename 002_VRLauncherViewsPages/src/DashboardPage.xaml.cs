@@ -324,6 +324,7 @@ namespace VRLauncher.Views.Pages
             foreach (FileData file in update_files)
             {
                 String output = null;
+                Exception error = null;
                 string path = file.GetFullPath();
                 
                 
@@ -344,6 +345,7 @@ namespace VRLauncher.Views.Pages
                     // заодно покажем размер скачиваемого файла
                     client.DownloadFileCompleted += new AsyncCompletedEventHandler((sender, e) =>
                     {
+                        error = e.Error;
                         output = e.ToString();
                     });
                     // WebClient appends these values to the request, and DownloadProgressChanged
@@ -363,11 +365,20 @@ namespace VRLauncher.Views.Pages
 
 
                 }
+                // A failed or cancelled download ends the sync without starting the game; the reset
+                // re-enables the play button for another try.
+                if (error != null)
+                {
+                    Utils.LogMessage("Ошибка скачивания файла " + file.GetRelativePath() + ": " + error.Message);
+                    bp(this, EventArgs.Empty);
+                    Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() => FileProgress.Content = "Не удалось скачать файл " + file.GetName()));
+                    return;
+                }
                 Utils.LogMessage("Скачен файл " + file.GetRelativePath());
                 ammountUpdated++;
             }
-            // These ModsData folders are created after every sync, even when nothing was
-            // downloaded.
+            // These ModsData folders are created after every sync whose downloads all succeed,
+            // even when nothing was downloaded.
             Directory.CreateDirectory(Path.Combine(Settings.Default.ValheimPath, "ModsData"));
             Directory.CreateDirectory(Path.Combine(Settings.Default.ValheimPath, "ModsData", "QuickStack"));
             Directory.CreateDirectory(Path.Combine(Settings.Default.ValheimPath, "ModsData", "ServerSideMap"));

@@ -27,6 +27,7 @@ namespace VRLauncher.Views.Pages
         public static List<String> logs = new();
         public LogsPage(DashboardViewModel viewModel)
         {
+            ViewModel = viewModel;
             InitializeComponent();
             Loaded += OnLoaded;
         }

@@ -126,6 +126,7 @@ namespace VRLauncher.Views.Pages
 
                             // Отправьте POST-запрос
                             HttpResponseMessage ServerResponse = await httpClient.PostAsync(serverUrl, formContent);
+                            ServerResponse.EnsureSuccessStatusCode();
                             Debug.WriteLine("Ид операции: " + OperationID);
 
 
@@ -138,6 +139,10 @@ namespace VRLauncher.Views.Pages
                     catch (Exception ex)
                     {
                         Console.WriteLine($"Ошибка при отправке запроса: {ex.Message}");
+                        RootSnackbar.Title = "Ошибка!";
+                        RootSnackbar.Message = "Произошла ошибка: " + ex.Message;
+                        RootSnackbar.Appearance = Wpf.Ui.Common.ControlAppearance.Danger;
+                        RootSnackbar.Show();
                     }
                 }
 
@@ -244,6 +249,7 @@ namespace VRLauncher.Views.Pages
 
         private async void userBuy(object sender, RoutedEventArgs e)
         {
+            friendHWID = "";
             DateTime utcNow = DateTime.UtcNow;
             long timestamp = ((DateTimeOffset)utcNow).ToUnixTimeSeconds();
             OperationID = getOperationId(MainWindow.DeviceUniqueIdentifier + timestamp.ToString());
@@ -305,6 +311,7 @@ namespace VRLauncher.Views.Pages
 
                         // Отправьте POST-запрос
                         HttpResponseMessage ServerResponse = await httpClient.PostAsync(serverUrl, formContent);
+                        ServerResponse.EnsureSuccessStatusCode();
                         Debug.WriteLine("Ид операции: " + OperationID);
 
 
@@ -317,6 +324,10 @@ namespace VRLauncher.Views.Pages
                 catch (Exception ex)
                 {
                     Console.WriteLine($"Ошибка при отправке запроса: {ex.Message}");
+                    RootSnackbar.Title = "Ошибка!";
+                    RootSnackbar.Message = "Произошла ошибка: " + ex.Message;
+                    RootSnackbar.Appearance = Wpf.Ui.Common.ControlAppearance.Danger;
+                    RootSnackbar.Show();
                 }
             }
         }
@@ -352,6 +363,9 @@ namespace VRLauncher.Views.Pages
 
         private void RefreshPayment()
         {
+            // Timers of an earlier payment would keep ticking on the shared counter.
+            countdownTimer?.Stop();
+            checkStatusTimer?.Stop();
             remainingTime = 60;
 
             this.payment.Visibility = Visibility.Visible;
