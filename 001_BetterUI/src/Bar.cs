@@ -69,7 +69,7 @@ namespace BetterUI
             if (this.IsShowing(hudData))
             {
                 var percentage = GetPercentage(hudData);
-                bar.m_bar.sizeDelta = new Vector2(150f * percentage, (float)bar.m_bar.sizeDelta.y);
+                bar.m_bar.sizeDelta = new Vector2(150f * percentage, bar.m_bar.sizeDelta.y);
                 bar.m_bar.anchoredPosition = new Vector2(225f, 26f);
                 bar.gameObject.SetActive(true);
 
@@ -142,7 +142,7 @@ namespace BetterUI
             if (this.IsShowing(hudData))
             {
                 var percentage = GetPercentage(hudData);
-                bar.m_bar.sizeDelta = new Vector2(100f * percentage, (float)bar.m_bar.sizeDelta.y);
+                bar.m_bar.sizeDelta = new Vector2(100f * percentage, bar.m_bar.sizeDelta.y);
                 bar.m_bar.anchoredPosition = new Vector2(150f, 6 - 15 * (float)number);
                 bar.gameObject.SetActive(true);
 

@@ -61,45 +61,41 @@ internal static class Helpers {
   }
 
   public static float GetTamenessPercentage(this Character character) {
-    var componentInChildren = ((Component)character).GetComponent<Tameable>();
-    var num = 1f - Mathf.Clamp01(componentInChildren.GetRemainingTime() / componentInChildren.m_tamingTime);
-    return num;
+    var tameable = character.GetComponent<Tameable>();
+    return 1f - Mathf.Clamp01(tameable.GetRemainingTime() / tameable.m_tamingTime);
   }
 
   public static float GetPregnancyPercentage(this Character character) {
-    var componentInChildren = ((Component)character).GetComponent<Procreation>();
-    long @long = componentInChildren.m_nview.GetZDO().GetLong("pregnant", 0L);
-    var dateTime = new DateTime(@long);
+    var procreation = character.GetComponent<Procreation>();
+    var dateTime = new DateTime(procreation.m_nview.GetZDO().GetLong("pregnant", 0L));
     return Mathf.Clamp01((float)(ZNet.instance.GetTime() - dateTime).TotalSeconds /
-                         componentInChildren.m_pregnancyDuration);
+                         procreation.m_pregnancyDuration);
   }
 
   public static double GetPregnancyRemainingTime(this Character character) {
-    var componentInChildren = ((Component)character).GetComponent<Procreation>();
-    long @long = componentInChildren.m_nview.GetZDO().GetLong("pregnant", 0L);
-    var dateTime = new DateTime(@long);
-    var num = componentInChildren.m_pregnancyDuration -
+    var procreation = character.GetComponent<Procreation>();
+    var dateTime = new DateTime(procreation.m_nview.GetZDO().GetLong("pregnant", 0L));
+    var remainingTime = procreation.m_pregnancyDuration -
               (float)(ZNet.instance.GetTime() - dateTime).TotalSeconds;
-    return Mathf.Max(0.0f, (float)num);
+    return Mathf.Max(0.0f, remainingTime);
   }
 
   public static float GetGrowUpRemainingTime(this Growup growup) {
-    var num = growup.m_growTime - (float)growup.m_baseAI.GetTimeSinceSpawned().TotalSeconds;
-    return Mathf.Max(0.0f, num);
+    var remainingTime = growup.m_growTime - (float)growup.m_baseAI.GetTimeSinceSpawned().TotalSeconds;
+    return Mathf.Max(0.0f, remainingTime);
   }
 
   public static float GetGrowUpPercentage(this Character character) {
-    var gameObject = ((Component)character).gameObject;
-    var component = gameObject.GetComponent<Growup>();
-    if (component.m_baseAI == null) return 0f;
-    var num = component.m_baseAI.GetTimeSinceSpawned().TotalSeconds / component.m_growTime;
-    return Mathf.Clamp01((float)num);
+    var growup = character.GetComponent<Growup>();
+    if (growup.m_baseAI == null) return 0f;
+    var progress = growup.m_baseAI.GetTimeSinceSpawned().TotalSeconds / growup.m_growTime;
+    return Mathf.Clamp01((float)progress);
   }
 
   public static float GetGrowUpPercentage(this Growup growup) {
     if (growup.m_baseAI == null) return 0f;
-    var num = growup.m_baseAI.GetTimeSinceSpawned().TotalSeconds / growup.m_growTime;
-    return (float)num;
+    var progress = growup.m_baseAI.GetTimeSinceSpawned().TotalSeconds / growup.m_growTime;
+    return (float)progress;
   }
 
   public static int ToInt(this float value) {
@@ -192,7 +188,7 @@ internal static class Helpers {
     Jotunn.Logger.LogWarning(shared.m_name + " урон");
     shared.m_damages.PrintDamages();
 
-    if (showDamagesPerLevel == true) {
+    if (showDamagesPerLevel) {
       Jotunn.Logger.LogWarning("Урон за уровень");
       shared.m_damagesPerLevel.PrintDamages();
     }

@@ -27,9 +27,9 @@ namespace BetterUI.GameClasses {
                 return "";
             }
 
-            RRRNpcs.Friendly component = character.gameObject.GetComponent<RRRNpcs.Friendly>();
-            if (component is not null) {
-                return component.GetHoverText();
+            RRRNpcs.Friendly friendly = character.gameObject.GetComponent<RRRNpcs.Friendly>();
+            if (friendly is not null) {
+                return friendly.GetHoverText();
             }
 
             if(Helpers.IsSummon(character)) {
@@ -68,7 +68,7 @@ namespace BetterUI.GameClasses {
                     if(ratio <= 0f) {
                         stringBuilder.AppendLine(" ( $hud_wild, " + tameable.GetStatusString() + " )");
                     } else {
-                        stringBuilder.AppendLine(string.Format("<color=green>$hud_tameness</color>: {0:0.0}% ({1})", (ratio) * 100f, Helpers.TimeString(tameable.GetRemainingTime())));
+                        stringBuilder.AppendLine(string.Format("<color=green>$hud_tameness</color>: {0:0.0}% ({1})", ratio * 100f, Helpers.TimeString(tameable.GetRemainingTime())));
                         stringBuilder.AppendLine("<color=orange>" + tameable.GetStatusString() + "</color>");
                     }
                     
@@ -76,9 +76,9 @@ namespace BetterUI.GameClasses {
             }
 
             if (timedDestruction != null) {
-                DateTime smth = ZNet.instance.GetTime();
+                DateTime now = ZNet.instance.GetTime();
                 DateTime spawnTime = new DateTime(character.m_nview.GetZDO().GetLong("spawn_time", 0));
-                var playTime = (smth - spawnTime);
+                var playTime = now - spawnTime;
 
                 var remainingTime = timedDestruction.m_timeoutMax - (int)playTime.TotalSeconds;
                 stringBuilder.AppendLine("Время жизни: <color=orange>" + Helpers.TimeString(remainingTime) + "</color>");
@@ -118,7 +118,7 @@ namespace BetterUI.GameClasses {
                 } else {
                     DateTime ateTime = new DateTime(tameable.m_nview.GetZDO().GetLong("TameLastFeeding", 0));
                     float seconds = (float)(ZNet.instance.GetTime() - ateTime).TotalSeconds;
-                    float foodPercents = (int)((1f - (float)(seconds / tameable.m_fedDuration)) * 100f);
+                    float foodPercents = (int)((1f - seconds / tameable.m_fedDuration) * 100f);
                     stringBuilder.AppendLine(string.Format("Еда: <color=orange>{0} / 100</color>", foodPercents));
                 }
 
@@ -169,7 +169,7 @@ namespace BetterUI.GameClasses {
             Tameable tameable = character.GetComponent<Tameable>();
             MonsterAI monsterAI = character.GetComponent<MonsterAI>();
 
-            string text = character.m_name; ;
+            string text = character.m_name;
 
             if (character.IsTamed()) {
 
@@ -221,23 +221,23 @@ namespace BetterUI.GameClasses {
 
         public static string GetDamageTooltip(Humanoid humanoid) {
             HitData.DamageTypes damageTypes = default(HitData.DamageTypes);
-            float num = 0f;
+            float itemCount = 0f;
 
             for (int i = 0; i < humanoid.m_randomSets.Length; i++) {
                 Humanoid.ItemSet itemSet = humanoid.m_randomSets[i];
                 for (int j = 0; j < itemSet.m_items.Length; j++) {
                     ItemDrop.ItemData itemData = itemSet.m_items[j].GetComponent<ItemDrop>().m_itemData;
                     damageTypes.Add(itemData.m_shared.m_damages, 1);
-                    num++;
+                    itemCount++;
                 }
             }
             for (int k = 0; k < humanoid.m_defaultItems.Length; k++) {
                 ItemDrop.ItemData itemData = humanoid.m_defaultItems[k].GetComponent<ItemDrop>().m_itemData;
                 damageTypes.Add(itemData.m_shared.m_damages, 1);
-                num++;
+                itemCount++;
             }
 
-            return GetDamageTypesTooltip(damageTypes, 1f / num);
+            return GetDamageTypesTooltip(damageTypes, 1f / itemCount);
         }
 
         public static string GetDamageTypesTooltip(HitData.DamageTypes damageTypes, float multiplier) {

@@ -152,11 +152,11 @@ public static class BetterFejdStartup
         discordButton.GetComponent<RectTransform>().sizeDelta = new Vector2(BetterFejdStartup.iconSize, BetterFejdStartup.iconSize);
         discordButton.GetComponent<Button>().image.sprite = Main.DiscordSprite;
         discordButton.GetComponent<Button>().transition = Selectable.Transition.SpriteSwap;
-        var vkSpriteState = new SpriteState
+        var discordSpriteState = new SpriteState
         {
             highlightedSprite = Main.DiscordSprite
         };
-        discordButton.GetComponent<Button>().spriteState = vkSpriteState;
+        discordButton.GetComponent<Button>().spriteState = discordSpriteState;
         discordButton.GetComponent<Button>().onClick.AddListener(() =>
         {
             Application.OpenURL("https://modpack-site.example/");
@@ -285,7 +285,7 @@ public static class BetterFejdStartup
         bodyText.GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, -130f);
         bodyText.GetComponent<RectTransform>().sizeDelta = new Vector2(100f, 100f);
 
-        GameObject refundButton = GUIManager.Instance.CreateButton(
+        GameObject exitButton = GUIManager.Instance.CreateButton(
             text: Localization.instance.Localize("Выйти из игры"),
             parent: panel.transform,
             anchorMin: new Vector2(1f, 0f),
@@ -293,11 +293,11 @@ public static class BetterFejdStartup
             position: new Vector2(-30f, 30f),
             width: 150f,
             height: 50f);
-        refundButton.name = "ExitButton";
+        exitButton.name = "ExitButton";
         // The bottom-right pivot, together with the (1,0) anchors and the (-30, 30) position,
         // leaves a 30-unit margin from the panel's right and bottom edges.
-        refundButton.GetComponent<RectTransform>().pivot = new Vector2(1f, 0f);
-        refundButton.GetComponent<Button>().onClick.AddListener(() =>
+        exitButton.GetComponent<RectTransform>().pivot = new Vector2(1f, 0f);
+        exitButton.GetComponent<Button>().onClick.AddListener(() =>
         {
             // The button calls the start menu's OnAbort handler directly; the panel offers no
             // other action.
@@ -311,8 +311,8 @@ public static class BetterFejdStartup
     /// </summary>
     public static void DisableMenu(FejdStartup menu)
     {
-        Transform startButton = menu.m_mainMenu.transform.Find("MenuList");
-        startButton.gameObject.SetActive(false);
+        Transform menuList = menu.m_mainMenu.transform.Find("MenuList");
+        menuList.gameObject.SetActive(false);
     }
 
     /// <summary>

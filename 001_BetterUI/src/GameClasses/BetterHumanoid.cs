@@ -11,7 +11,7 @@ namespace BetterUI.GameClasses
     internal static class BetterHumanoid
     {
         [HarmonyPatch(typeof(Humanoid), nameof(Humanoid.UpdateEquipment))]
-        public static class Humanoid_UpdateEquipment_Prefix
+        public static class Humanoid_UpdateEquipment_Postfix
         {
             public static void Postfix(Player __instance)
             {

@@ -92,8 +92,8 @@ namespace BetterUI.GameClasses
             {
                 color = "orange";
             }
-            string responce = timeRemaining > 0 ? $"\n<color={color}>{Helpers.TimeString(timeRemaining)}</color>" : $"\n{OnHoverText.useKey} Собрать\n{OnHoverText.useKeyAll} Собрать всё";
-            return Localization.instance.Localize(responce);
+            string response = timeRemaining > 0 ? $"\n<color={color}>{Helpers.TimeString(timeRemaining)}</color>" : $"\n{OnHoverText.useKey} Собрать\n{OnHoverText.useKeyAll} Собрать всё";
+            return Localization.instance.Localize(response);
         }
     }
 }

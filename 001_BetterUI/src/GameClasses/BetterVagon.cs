@@ -14,11 +14,10 @@ namespace BetterUI.GameClasses {
         public static string PatchVagon(Vagon vagon) {
             var str = "";
 
-            WearNTear component = vagon.GetComponent<WearNTear>();
+            WearNTear wearNTear = vagon.GetComponent<WearNTear>();
 
-            int num = Convert.ToInt32(vagon.GetComponent<ZNetView>().GetZDO().GetFloat("health", 0f));
-            float mb = component.m_health;
-            str += string.Format("{0} ({1}/{2})\n", vagon.m_name, num, mb);
+            int health = Convert.ToInt32(vagon.GetComponent<ZNetView>().GetZDO().GetFloat("health", 0f));
+            str += string.Format("{0} ({1}/{2})\n", vagon.m_name, health, wearNTear.m_health);
 
             Character attachedCharacter = vagon.GetAttachedCharacter();
             if (attachedCharacter is not null) {

@@ -4,9 +4,9 @@ using UnityEngine;
 using UnityEngine.UI;
 
 namespace BetterUI.GameClasses {
-    internal class BetterUIToolip {
+    internal class BetterUITooltip {
         [HarmonyPatch(typeof(UITooltip), "UpdateTextElements")]
-        public static class UITooltip_UpdateTextElements_Prefix {
+        public static class UITooltip_UpdateTextElements_Postfix {
             public static void Postfix(UITooltip __instance) {
                 if(UITooltip.m_tooltip == null || __instance.m_text == "")
                     return;
@@ -22,19 +22,15 @@ namespace BetterUI.GameClasses {
                 }
 
                 if (rectTextTransform != null && rectTopicTransform != null && rectPaperTransform != null) {
-                    var str = __instance.m_text;
-                    int maxSymbols = str.Split('\n').Max(s => s.Length);
-                    float howWidth = 6f * maxSymbols;
+                    int maxSymbols = __instance.m_text.Split('\n').Max(s => s.Length);
+                    float textWidth = 6f * maxSymbols;
 
-                    var tpc = __instance.m_topic;
-                    var length = tpc.Length;
-
-                    float topicWidth = 15f * length; 
-                    rectTextTransform.sizeDelta = new Vector2(howWidth, rectTextTransform.sizeDelta.y);
+                    float topicWidth = 15f * __instance.m_topic.Length; 
+                    rectTextTransform.sizeDelta = new Vector2(textWidth, rectTextTransform.sizeDelta.y);
                     rectTopicTransform.sizeDelta = new Vector2(topicWidth, rectTopicTransform.sizeDelta.y);
 
 
-                    rectPaperTransform.sizeDelta = new Vector2(Mathf.Max(howWidth, topicWidth) + 25, rectPaperTransform.sizeDelta.y);
+                    rectPaperTransform.sizeDelta = new Vector2(Mathf.Max(textWidth, topicWidth) + 25, rectPaperTransform.sizeDelta.y);
                 }
             }
         }
