@@ -185,16 +185,16 @@ namespace VRLauncher.Views.Pages
             }
             else if (Directory.Exists(path))
             {
-                foreach (string d in Directory.GetFiles(path))
+                foreach (string filePath in Directory.GetFiles(path))
                 {
-                    string rel_path = d.Split(Settings.Default.ValheimPath)[1];
+                    string rel_path = filePath.Split(Settings.Default.ValheimPath)[1];
 
                     local_files.Add(new FileData(rel_path));
 
                 }
-                foreach (string d in Directory.GetDirectories(path))
+                foreach (string directoryPath in Directory.GetDirectories(path))
                 {
-                    GetLocalFiles(d);
+                    GetLocalFiles(directoryPath);
                 }
             }
         }
@@ -213,9 +213,9 @@ namespace VRLauncher.Views.Pages
                     {
                         // Each line of the server list has the form "name;hash", with the hash in
                         // the second field.
-                        string[] phraselist = line.Split(';');
-                        string fileName = phraselist[0];
-                        string hash = phraselist[1];
+                        string[] fields = line.Split(';');
+                        string fileName = fields[0];
+                        string hash = fields[1];
                         var file = new FileData(fileName, hash);
 
                         // Entries whose resolved path lands outside the game folder are logged and
@@ -265,10 +265,10 @@ namespace VRLauncher.Views.Pages
 
         public void DeleteFiles()
         {
-            foreach (FileData d in delete_files)
+            foreach (FileData file in delete_files)
             {
-                d.Delete();
-                Utils.LogMessage("Удален файл " + d.GetRelativePath()); 
+                file.Delete();
+                Utils.LogMessage("Удален файл " + file.GetRelativePath()); 
             }
         }
         /// <summary>
@@ -319,7 +319,7 @@ namespace VRLauncher.Views.Pages
         /// </summary>
         public async void UpdateFiles() 
         {
-            int ammountUpdated = 0;
+            int amountUpdated = 0;
             play.IsEnabled = false;
             foreach (FileData file in update_files)
             {
@@ -351,7 +351,7 @@ namespace VRLauncher.Views.Pages
                     // WebClient appends these values to the request, and DownloadProgressChanged
                     // reads them back to label the file and place the bar.
                     client.QueryString.Add("fileName", file.GetName());
-                    client.QueryString.Add("fileCurrent", ammountUpdated.ToString());
+                    client.QueryString.Add("fileCurrent", amountUpdated.ToString());
                     client.QueryString.Add("fileTotal", totalCount.ToString());
                     client.DownloadProgressChanged += DownloadProgressChanged;
                     client.DownloadFileAsync(new Uri(file.GetUrl()), path);
@@ -370,12 +370,12 @@ namespace VRLauncher.Views.Pages
                 if (error != null)
                 {
                     Utils.LogMessage("Ошибка скачивания файла " + file.GetRelativePath() + ": " + error.Message);
-                    bp(this, EventArgs.Empty);
+                    ResetPage(this, EventArgs.Empty);
                     Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() => FileProgress.Content = "Не удалось скачать файл " + file.GetName()));
                     return;
                 }
                 Utils.LogMessage("Скачен файл " + file.GetRelativePath());
-                ammountUpdated++;
+                amountUpdated++;
             }
             // These ModsData folders are created after every sync whose downloads all succeed,
             // even when nothing was downloaded.
@@ -394,10 +394,10 @@ namespace VRLauncher.Views.Pages
         /// <summary>
         /// Integer division truncates, e.g. (100 * 2) / 3 gives 66.
         /// </summary>
-        public int GetBarPercentage(int min, int max)
+        public int GetBarPercentage(int current, int total)
         {
-            // 100 * min / max
-            return (100 * min) / max;
+            // 100 * current / total
+            return (100 * current) / total;
         }
 
 
@@ -413,7 +413,7 @@ namespace VRLauncher.Views.Pages
             // Takes the total from the queued list, not from the fileTotal query value.
             string fileTotal = update_files.Count.ToString();
             int barPercentage = GetBarPercentage(int.Parse(fileCurrent), int.Parse(fileTotal));
-            FCheck.Value = (barPercentage);
+            FCheck.Value = barPercentage;
             string fileSize = (Convert.ToDouble(e.BytesReceived) / 1024 / 1024).ToString("0.00") + " МБ" + "  /  " +
                               (Convert.ToDouble(e.TotalBytesToReceive) / 1024 / 1024).ToString("0.00") + " МБ";                       
             FileProgress.Content = $"Файл: {fileName}    ({fileSize})";
@@ -479,7 +479,7 @@ namespace VRLauncher.Views.Pages
         /// Does the same UI and list reset as the game's Exited handler, with a signature that fits
         /// an EventHandler.
         /// </summary>
-        private void bp(object sender, EventArgs e)
+        private void ResetPage(object sender, EventArgs e)
         {
             Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() =>
             {
